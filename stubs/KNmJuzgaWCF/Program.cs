@@ -4,7 +4,6 @@
 using System;
 using System.ServiceModel;
 using System.Threading;
-using KNmJuzgaBD.ServiceReference;
 
 namespace KNmJuzgaWCF
 {

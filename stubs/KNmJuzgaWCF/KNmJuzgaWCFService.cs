@@ -42,15 +42,14 @@ namespace KNmJuzgaWCF
             }
         }
 
+        /// <summary>
+        /// The provider's records; an unknown provider reads as empty and is stored only by AS_ApplyUpdates.
+        /// </summary>
         List<string> Records(string ProviderName)
         {
             RequireLogin();
             List<string> records;
-            if (!Providers.TryGetValue(ProviderName, out records))
-            {
-                records = Providers[ProviderName] = new List<string>();
-            }
-            return records;
+            return Providers.TryGetValue(ProviderName, out records) ? records : new List<string>();
         }
         #endregion
 
@@ -59,7 +58,9 @@ namespace KNmJuzgaWCF
         {
             lock (Providers)
             {
-                Records(ProviderName).AddRange(Encoding.UTF8.GetString((byte[])Delta).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+                List<string> records = Records(ProviderName);
+                records.AddRange(Encoding.UTF8.GetString((byte[])Delta).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+                Providers[ProviderName] = records;
             }
             ErrorCount = 0;
             return null;

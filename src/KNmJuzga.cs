@@ -21,7 +21,7 @@ namespace KNmJuzgaBD
         #region Definiciones
         /// <summary>
         /// Sessionful WCF channel, replaced on every Set_Appserver and on every reconnect through
-        /// InicializaServer; the old channel is not closed when replaced.
+        /// InicializaServer; the old channel is aborted when replaced.
         /// </summary>
         IKNmJuzgaWCF com = null;
         /// <summary>
@@ -520,8 +520,8 @@ namespace KNmJuzgaBD
             }
         }
         /// <summary>
-        /// After a communication failure or timeout, the same SQL runs again once after
-        /// reconnecting; if the first attempt reached the server, it may run twice.
+        /// After a communication failure or timeout, reconnects and logs in again but does not send
+        /// the SQL again, since the first attempt may have reached the server; the failure is thrown.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -539,23 +539,17 @@ namespace KNmJuzgaBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationException ex)
             {
                 InicializaServer();
 
-                paramTemp = (object[])pDataIN;
-                result = com.EjecutarSQL(paramTemp, out temp, out pStError);
-                pDataOUT = temp;
-                return result;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
 
-                paramTemp = (object[])pDataIN;
-                result = com.EjecutarSQL(paramTemp, out temp, out pStError);
-                pDataOUT = temp;
-                return result;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (System.Exception ex)
             {
@@ -585,7 +579,12 @@ namespace KNmJuzgaBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call creates a fresh channel; the previous one is left unclosed.
+            // Each call creates a fresh channel; the previous one is aborted, which cannot throw
+            // even when the server is gone.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKNmJuzgaWCF>(valueA, valueB).Channel;
         }
 

@@ -154,7 +154,7 @@ namespace KNmJuzgaBD.Tests
         }
 
         [Fact]
-        public void DroppedSession_ReconnectsWhereTheMemberRetries()
+        public void DroppedSession_ReconnectsWhereTheMemberRetries_AndSqlIsNotSentTwice()
         {
             KNmJuzga records = Connect("ana"), sql = Connect("ana"), execute = Connect("ana");
             Apply(records, "Caida", "1;Ana");
@@ -166,6 +166,7 @@ namespace KNmJuzgaBD.Tests
             Assert.Equal("1;Ana", GetRecords(records, "Caida", -1, out recsOut));
             object dataOut, parameters = null, ownerData = null;
             string error;
+            Assert.Throws<COMException>(() => sql.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(0, sql.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Throws<COMException>(() => execute.AS_Execute("Caida", "DELETE", ref parameters, ref ownerData));
         }

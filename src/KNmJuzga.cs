@@ -38,8 +38,8 @@ namespace KNmJuzgaBD
 
         #region Metodos IAppSever
         /// <summary>
-        /// On a communication or timeout failure, reconnects and logs in once, then retries; an
-        /// exception from the retry reaches the caller unwrapped, not as a COMException.
+        /// On a communication or timeout failure, reconnects and logs in once but does not send the
+        /// delta again, since the first attempt may have reached the server; the failure is thrown.
         /// </summary>
         public object AS_ApplyUpdates(String ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -66,29 +66,17 @@ namespace KNmJuzgaBD
                 // already handled the request.
                 throw new COMException(ex1.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationException ex)
             {
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out  ErrorCount, ref  OwnerData);
 
-                if (result == null)
-                {
-                    return DBNull.Value; 
-                }
-
-                return result; 
+                throw new COMException(ex.GetType().FullName + Message);
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out  ErrorCount, ref  OwnerData);
 
-                if (result == null)
-                {
-                    return DBNull.Value; 
-                }
-
-                return result; 
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {

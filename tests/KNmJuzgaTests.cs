@@ -154,9 +154,9 @@ namespace KNmJuzgaBD.Tests
         }
 
         [Fact]
-        public void DroppedSession_ReconnectsWhereTheMemberRetries_AndSqlIsNotSentTwice()
+        public void DroppedSession_ReconnectsWhereTheMemberRetries_AndWritesAreNotSentTwice()
         {
-            KNmJuzga records = Connect("ana"), sql = Connect("ana"), execute = Connect("ana");
+            KNmJuzga records = Connect("ana"), sql = Connect("ana"), updates = Connect("ana"), execute = Connect("ana");
             Apply(records, "Caida", "1;Ana");
 
             host.Close();
@@ -164,6 +164,7 @@ namespace KNmJuzgaBD.Tests
 
             int recsOut;
             Assert.Equal("1;Ana", GetRecords(records, "Caida", -1, out recsOut));
+            Assert.Throws<COMException>(() => Apply(updates, "Caida", "2;Luis"));
             object dataOut, parameters = null, ownerData = null;
             string error;
             Assert.Throws<COMException>(() => sql.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));

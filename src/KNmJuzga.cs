@@ -43,13 +43,11 @@ namespace KNmJuzgaBD
         /// </summary>
         public object AS_ApplyUpdates(String ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object result;
-
             try
             {
                 // The service is sessionful, so a dropped channel cannot serve the next call;
                 // reconnecting is the only recovery.
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out  ErrorCount, ref  OwnerData);
+                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out  ErrorCount, ref  OwnerData);
 
                 if (result == null)
                 {
@@ -109,7 +107,7 @@ namespace KNmJuzgaBD
             object[] oParams;
             // A single value is wrapped, so { Params } is sent; for example, 5 becomes new
             // object[] { 5 }.
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
             {
                 oParams = (object[])Params;
             }
@@ -310,11 +308,10 @@ namespace KNmJuzgaBD
             try
             {
                 g_data_in = p_data_in;
+                object[] temp;
                 // p_data_in must be an object[]; any other type ends in the general catch as a
                 // COMException.
-                object[] Params = (object[])p_data_in;
-                object[] temp;
-                int result = com.ProgramLogin(Params, out temp, out p_txtError);
+                int result = com.ProgramLogin((object[])p_data_in, out temp, out p_txtError);
                 p_data_out = temp;
                 return result;
             }
@@ -435,9 +432,8 @@ namespace KNmJuzgaBD
         {
             try
             {
-                object[] arrprograma = (object[])pArrPrograma;
                 object[] temp;
-                com.BuscarPathProgramaArreglo(arrprograma, pStParams, pStTipUsua, pStCodUsua, out temp);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out temp);
                 pDataOUT = temp;
             }
             catch (FaultException ex)
@@ -461,10 +457,7 @@ namespace KNmJuzgaBD
         {
             try
             {
-                object[] paramTemp = (object[])pDataIN;
-                int result = com.GenerarRMT(paramTemp);
-                return result;
-
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -487,8 +480,7 @@ namespace KNmJuzgaBD
         {
             try
             {
-                object[] paramTemp = (object[])pDataIN;
-                com.AsignaEmpresa(paramTemp);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -513,13 +505,10 @@ namespace KNmJuzgaBD
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] temp, paramTemp;
-            int result;
-
             try
             {
-                paramTemp = (object[])pDataIN;
-                result = com.EjecutarSQL(paramTemp, out temp, out pStError);
+                object[] temp;
+                int result = com.EjecutarSQL((object[])pDataIN, out temp, out pStError);
                 pDataOUT = temp;
                 return result;
             }

@@ -36,7 +36,7 @@ namespace KNmJuzgaBD
         string g_valueA, g_valueB;
         #endregion
 
-        #region Metodos IAppSever
+        #region Metodos IAppServer
         /// <summary>
         /// On a communication or timeout failure, reconnects and logs in once but does not send the
         /// delta again, since the first attempt may have reached the server; the failure is thrown.
@@ -68,13 +68,13 @@ namespace KNmJuzgaBD
             {
                 InicializaServer();
 
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
 
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -86,7 +86,7 @@ namespace KNmJuzgaBD
         /// Shared text for timeouts and, in some methods, for communication failures; the caller is
         /// told to log in again.
         /// </summary>
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
         /// Normalises the COM arguments into the object[] shape the service contract expects, then
         /// forwards with one reconnect-and-retry.
@@ -188,7 +188,7 @@ namespace KNmJuzgaBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -213,7 +213,7 @@ namespace KNmJuzgaBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -238,7 +238,7 @@ namespace KNmJuzgaBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -263,7 +263,7 @@ namespace KNmJuzgaBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -289,7 +289,7 @@ namespace KNmJuzgaBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -371,11 +371,11 @@ namespace KNmJuzgaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -394,11 +394,11 @@ namespace KNmJuzgaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -417,11 +417,11 @@ namespace KNmJuzgaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -442,11 +442,11 @@ namespace KNmJuzgaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -465,11 +465,11 @@ namespace KNmJuzgaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -488,11 +488,11 @@ namespace KNmJuzgaBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.Exception ex)
             {
@@ -520,13 +520,13 @@ namespace KNmJuzgaBD
             {
                 InicializaServer();
 
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
 
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.Exception ex)
             {

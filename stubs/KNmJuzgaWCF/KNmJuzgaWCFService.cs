@@ -53,7 +53,7 @@ namespace KNmJuzgaWCF
         }
         #endregion
 
-        #region Metodos IAppSever
+        #region Metodos IAppServer
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             lock (Providers)
